@@ -43,7 +43,7 @@ public class SolarSystemManager : MonoBehaviour
 
     public void SendProbePressed(int index)
     {
-        Planet planet = SolarSystems[currentSystem].Planets[index];
+        Planet planet = SolarSystems[currentSystem].Planets.FindAll(p => !p.explored)[index];
 
         gameObject.GetComponent<GameManager>().SendProbe(planet.distance, planet.size);
         planet.explored = true;
