@@ -438,11 +438,12 @@ public class GameManager : MonoBehaviour
             // Minutes
             if (probeTime - probeTimer > 60f)
             {
-                // Seconds are the first two characters of the float text, truncated: 95.3 left
-                // shows 1:35. Under 10 the next line pads it, so 65.2 shows 1:05.
-                PT.text = Mathf.FloorToInt((probeTime - probeTimer) / 60).ToString() + ":" + Mathf.Repeat(probeTime - probeTimer, 60).ToString().Substring(0, 2);
+                // Seconds are the first characters of the float text, truncated: under 10 one,
+                // padded, so 65.2 shows 1:05 (and 61 shows 1:01); else two, so 95.3 shows 1:35.
                 if (Mathf.Repeat(probeTime - probeTimer, 60) < 10)
                     PT.text = Mathf.FloorToInt((probeTime - probeTimer) / 60).ToString() + ":0" + Mathf.Repeat(probeTime - probeTimer, 60).ToString().Substring(0, 1);
+                else
+                    PT.text = Mathf.FloorToInt((probeTime - probeTimer) / 60).ToString() + ":" + Mathf.Repeat(probeTime - probeTimer, 60).ToString().Substring(0, 2);
             }
 
             // < 10

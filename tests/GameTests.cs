@@ -87,4 +87,21 @@ public class GameTests
         Host.Click("SystemInfoTab");
         Assert.EndsWith("No more planets to explore in this system.", Shown("SolarSystemInfo"));
     }
+
+    [Fact]
+    public void ProbeTimerCountsDownThroughWholeSecondsOverAMinute()
+    {
+        NewGame();
+        SetPlanets(1, 96);
+        Host.Click("Probe1");
+        Host.Wait(0.75f);
+        Assert.Equal("1:35", Shown("ProbeTimer"));
+        Host.Wait(34.25f);
+        Assert.Equal("1:01", Shown("ProbeTimer"));
+        Host.Wait(18.5f);
+        Assert.Equal("0:42", Shown("ProbeTimer"));
+        Host.Wait(35.25f);
+        Assert.Equal("0:07", Shown("ProbeTimer"));
+        Until(() => Shown("ProbeTimer") == "WAIT", 8f);
+    }
 }
