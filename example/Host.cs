@@ -24,16 +24,22 @@ public static class Host
     public static void Load(string scene) { Engine.Load(scene); }
 
     /// <summary>
-    /// Presses the button only where it is active and interactable; either way a mouse press for
-    /// the next frame.
+    /// The mouse goes down in the next frame and is released on NAME as it ends, pressing its
+    /// Button where NAME is still active in the loaded scene and the Button interactable.
     /// </summary>
     public static void Click(string name)
     {
-        Engine.Click();
-        Button button = GameObject.Find(name)?.GetComponent<Button>();
+        GameObject target = GameObject.Find(name);
+        Engine.Frame(Frame, false, true);
+        Button button = GameObject.Find(name) == target ? target?.GetComponent<Button>() : null;
         if (button != null && button.interactable)
             button.onClick();
     }
+
+    /// <summary>
+    /// A key goes down in the next frame.
+    /// </summary>
+    public static void Key() { Engine.Frame(Frame, true); }
 
     public static void Wait(float seconds)
     {
@@ -52,7 +58,7 @@ public static class Host
             if (words[0] == "click" && words.Length > 1)
                 Click(words[1]);
             else if (words[0] == "key")
-                Engine.Key();
+                Key();
             else if (words[0] == "wait" && words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                 Wait(seconds);
             else

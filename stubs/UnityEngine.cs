@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> Scripts = new List<MonoBehaviour>();
         static readonly List<(IEnumerator routine, float at)> Routines = new List<(IEnumerator, float)>();
         internal static string pendingScene;
-        static bool pendingKey, pendingClick;
 
         public static void Load(string scene)
         {
@@ -32,17 +31,15 @@ namespace UnityEngine
                 script.Call("Start");
         }
 
-        public static void Key() { pendingKey = true; }
-
-        public static void Click() { pendingClick = true; }
-
-        public static void Frame(float deltaTime)
+        /// <summary>
+        /// One frame; key and click say whether a key or the left mouse button goes down in it.
+        /// </summary>
+        public static void Frame(float deltaTime, bool key = false, bool click = false)
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Input.anyKeyDown = pendingKey;
-            Input.mouseDown = pendingClick;
-            pendingKey = pendingClick = false;
+            Input.anyKeyDown = key;
+            Input.mouseDown = click;
 
             foreach (MonoBehaviour script in Scripts.ToArray())
                 if (script.gameObject.activeInHierarchy)
