@@ -49,7 +49,6 @@ namespace UnityEngine
                 if (due.at <= Time.time && Routines.Remove(due))
                     Run(due.routine);
 
-            Input.anyKeyDown = Input.mouseDown = false;
             if (pendingScene != null)
             {
                 string scene = pendingScene;
@@ -126,17 +125,16 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
-        internal void Call(string method)
+        /// <summary>
+        /// Calls the script's own method of that name, private or not, where it has one.
+        /// </summary>
+        internal object Call(string method)
         {
-            GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?
+            return GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?
                 .Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
 
-        public void StartCoroutine(string methodName)
-        {
-            Engine.Run((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null));
-        }
+        public void StartCoroutine(string methodName) { Engine.Run((IEnumerator)Call(methodName)); }
     }
 
     public class Transform : Component, IEnumerable
