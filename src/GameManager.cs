@@ -128,9 +128,8 @@ public class GameManager : MonoBehaviour
         if (fuel > 0)
         {
             fuel--;
+            energy = Mathf.Min(maxResources, energy + 5);
         }
-
-        energy = Mathf.Min(maxResources, energy + 5);
 
         // A warp costs 100 fuel, so with no unexplored planets and no probe out the crew is
         // stranded.
@@ -447,7 +446,7 @@ public class GameManager : MonoBehaviour
             }
 
             // < 10
-            else if (probeTime - probeTimer < 10f)
+            else if (probeTime - probeTimer < 10f && probeTime - probeTimer > 0f)
             {
                 // 7.8 left shows 0:07.
                 PT.text = "0:0" + (probeTime - probeTimer).ToString().Substring(0, 1);

@@ -265,7 +265,8 @@ public class GameTests
         Game().fuel = 0;
         Host.Click("Probe1");
         Host.Click("ConvertFuel");
-        Assert.Null(Ending());
+        Host.Wait(Host.Frame);
+        Assert.Equal((0f, 50f, null), (Value("FuelSlider"), Value("EnergySlider"), Ending()));
         Until(() => Ending() != null, 3f);
         Assert.StartsWith("   DEFEAT:\nNot enough fuel to warp", Ending());
     }
