@@ -41,7 +41,7 @@ public class GameManager : MonoBehaviour
     GameObject shieldButton;
     ParticleSystem shieldPS;
 
-    Text PT;
+    Text probeTimerText;
     Text ProbeResults;
 
     Slider fuelBar;
@@ -75,7 +75,7 @@ public class GameManager : MonoBehaviour
     void Start()
     {
         // References
-        PT = GameObject.Find("ProbeTimer").GetComponent<Text>();
+        probeTimerText = GameObject.Find("ProbeTimer").GetComponent<Text>();
         ProbeResults = GameObject.Find("ProbeResults").GetComponent<Text>();
 
         fuelBar = GameObject.Find("FuelSlider").GetComponent<Slider>();
@@ -111,7 +111,7 @@ public class GameManager : MonoBehaviour
         shieldPS = GameObject.Find("ShieldPS").GetComponent<ParticleSystem>();
 
         // Other
-        PT.text = "WAIT";
+        probeTimerText.text = "WAIT";
         gameObject.GetComponent<SolarSystemManager>().GetSystemInfo();
         StartCoroutine("RadiationWarn");
     }
@@ -428,7 +428,7 @@ public class GameManager : MonoBehaviour
             // buttons again.
             GetProbeResults();
             ProbeActive = false;
-            PT.text = "WAIT";
+            probeTimerText.text = "WAIT";
             gameObject.GetComponent<SolarSystemManager>().GetSystemInfo();
         }
         else if (probeTimer < probeTime)
@@ -440,29 +440,29 @@ public class GameManager : MonoBehaviour
                 // Seconds are the first characters of the float text, truncated: under 10 one,
                 // padded, so 65.2 shows 1:05 (and 61 shows 1:01); else two, so 95.3 shows 1:35.
                 if (Mathf.Repeat(probeTime - probeTimer, 60) < 10)
-                    PT.text = Mathf.FloorToInt((probeTime - probeTimer) / 60).ToString() + ":0" + Mathf.Repeat(probeTime - probeTimer, 60).ToString().Substring(0, 1);
+                    probeTimerText.text = Mathf.FloorToInt((probeTime - probeTimer) / 60).ToString() + ":0" + Mathf.Repeat(probeTime - probeTimer, 60).ToString().Substring(0, 1);
                 else
-                    PT.text = Mathf.FloorToInt((probeTime - probeTimer) / 60).ToString() + ":" + Mathf.Repeat(probeTime - probeTimer, 60).ToString().Substring(0, 2);
+                    probeTimerText.text = Mathf.FloorToInt((probeTime - probeTimer) / 60).ToString() + ":" + Mathf.Repeat(probeTime - probeTimer, 60).ToString().Substring(0, 2);
             }
 
             // < 10
             else if (probeTime - probeTimer < 10f && probeTime - probeTimer > 0f)
             {
                 // 7.8 left shows 0:07.
-                PT.text = "0:0" + (probeTime - probeTimer).ToString().Substring(0, 1);
+                probeTimerText.text = "0:0" + (probeTime - probeTimer).ToString().Substring(0, 1);
             }
 
             // Really close to 0
             else if (probeTime - probeTimer <= 0f)
             {
-                PT.text = "0:00";
+                probeTimerText.text = "0:00";
             }
 
             // < 60
             else
             {
                 // 42.6 left shows 0:42.
-                PT.text = "0:" + (probeTime - probeTimer).ToString().Substring(0, 2);
+                probeTimerText.text = "0:" + (probeTime - probeTimer).ToString().Substring(0, 2);
             }
         }
 
